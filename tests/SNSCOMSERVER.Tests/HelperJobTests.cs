@@ -118,6 +118,14 @@ namespace SNSCOMSERVER.Tests
         }
 
         [Fact]
+        public void IsPureEnglishMessage_RejectsU0080LikeTheByteVersion()
+        {
+            Assert.False(m_sns.IsPureEnglishByteArray(new byte[] { 0x80 }));
+            Assert.False(m_sns.IsPureEnglishMessage("\u0080"));
+            Assert.True(m_sns.IsPureEnglishMessage("\u007F"));
+        }
+
+        [Fact]
         public void Conversions_Utf16BeAndAsciiToBytesAndHexAndBack()
         {
             byte[] byteUcs2 = m_sns.ToUcs16BeByteArray("A中");

@@ -73,6 +73,17 @@ namespace SNSCOMSERVER.Tests
             Assert.Equal(new byte[] { 0x61, 0x1B, 0x28, 0x62 }, Slice(byteSend, MESSAGE, 4));
         }
 
+        [Fact]
+        public void LongRequest_UnsplitPartIsCutTo134BytesBehindTheHeader()
+        {
+            byte[] byteLong = m_protocol.MakeSendLongRequest(null, "0987654321", true, new string('a', 150), 1, 1, 2, 0);
+
+            Assert.Equal(140, byteLong[2]);
+            Assert.Equal(new byte[] { 0x05, 0x00, 0x03, 1, 2, 1 }, Slice(byteLong, MESSAGE, 6));
+            Assert.Equal(new string('a', 134), Text(byteLong, MESSAGE + 6, 134));
+            Assert.Equal(new byte[20], Slice(byteLong, MESSAGE + 140, 20));
+        }
+
         private static byte[] Reply(byte code, byte coding, string strSender, string strRecipient, byte[] byteBuffer)
         {
             byte[] byteReply = new byte[SnsConstants.SNS_RESPONSE_SIZE];

@@ -224,9 +224,7 @@ namespace TORRERO.SnsClient.Protocol {
 				nByteLen = 134;
 			}
 
-			// The array is sized from the full input length, not the clamped one. For input longer
-			// than 134 bytes, the bytes after 6 + 134 are left as zero.
-			byte[] byteMessage = new byte[byteSMS.Length + 6];
+			byte[] byteMessage = new byte[nByteLen + 6];
 
 			byte byteUdhl     = 0x05; // length of the following header bytes
 

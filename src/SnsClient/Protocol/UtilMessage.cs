@@ -52,11 +52,10 @@ namespace TORRERO.SnsClient.Protocol {
 				foreach(char char7 in chars7){
 			    
 				    // Characters 0 to 31 other than tab, LF and CR fail the check, as does
-				    // anything above 128. Character 128 itself passes, while the byte version
-				    // rejects everything above 127.
+				    // anything above 127, as in the byte version.
 				    if ((char7 < 32 && char7 != 0x09 
 						             && char7 != 0x0A 
-						             && char7 != 0x0D) || char7 > 128) {
+						             && char7 != 0x0D) || char7 > 127) {
 						return false;
 				    }
 				}
