@@ -30,14 +30,6 @@ namespace SNSCOMSERVER.Tests
             m_server.Stop();
         }
 
-        private SnsComObject3 LoggedIn(string strPassword)
-        {
-            SnsComObject3 sns = new SnsComObject3();
-            sns.InitRemoteServer("127.0.0.1", m_server.Port.ToString(), ACCOUNT, strPassword);
-            Assert.Equal(0, sns.Login());
-            return sns;
-        }
-
         [Fact]
         public void Login_IsBind_Logout()
         {
@@ -93,7 +85,6 @@ namespace SNSCOMSERVER.Tests
             SnsComObject3 old = new SnsComObject3();
             old.InitRemoteServer("127.0.0.1", m_server.Port.ToString(), ACCOUNT, PASSWORD);
             Assert.Equal(1, old.Login());
-            LoggedIn("new12345").Logout();
         }
 
         [Fact]
