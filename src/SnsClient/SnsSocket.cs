@@ -139,27 +139,27 @@ namespace TORRERO.SnsClient
             catch (System.Net.Sockets.SocketException ex)
             {
                 strErrReason = ex.Message;
-                m_socket = null;
+                this.Unbind();
             }
             catch (ArgumentNullException ex)
             {
                 strErrReason = ex.Message;
-                m_socket = null;
+                this.Unbind();
             }
             catch (ArgumentOutOfRangeException ex)
             {
                 strErrReason = ex.Message;
-                m_socket = null;
+                this.Unbind();
             }
             catch (ObjectDisposedException ex)
             {
                 strErrReason = ex.Message;
-                m_socket = null;
+                this.Unbind();
             }
             catch (Exception ex)
             {
                 strErrReason = ex.Message;
-                m_socket = null;
+                this.Unbind();
             }
             finally
             {
@@ -1559,7 +1559,15 @@ namespace TORRERO.SnsClient
         {
             if (m_socket != null)
             {
-                m_socket.Shutdown(SocketShutdown.Both);
+                try
+                {
+                    m_socket.Shutdown(SocketShutdown.Both);
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    // A connection that the peer has reset, or one that never connected, can no
+                    // longer be shut down. It is closed all the same.
+                }
                 m_socket.Close();
             }
             m_socket = null;

@@ -138,6 +138,23 @@ namespace SnsGateway
             }
         }
 
+        /// <summary>
+        /// Drops every client connection with a TCP reset, as a gateway that fails does, and goes
+        /// on listening.
+        /// </summary>
+        public void Reset()
+        {
+            lock (m_clients)
+            {
+                foreach (Socket client in m_clients)
+                {
+                    client.LingerState = new LingerOption(true, 0);
+                    client.Close();
+                }
+                m_clients.Clear();
+            }
+        }
+
         private void _Accept()
         {
             try

@@ -213,6 +213,12 @@ namespace SNSCOMSERVER.Tests
             Assert.Equal(0, m_sns.Login());
             Assert.Equal(0, m_sns.EnquireLink());
 
+            // A reset connection is given up like a closed one, and a new login gets through.
+            m_server.Reset();
+            Assert.Equal(-1, m_sns.EnquireLink());
+            Assert.False(m_sns.IsBind());
+            Assert.Equal(0, m_sns.Login());
+
             m_server.Stop();
             Assert.Equal(-1, m_sns.EnquireLink());
             Assert.False(m_sns.IsBind());
