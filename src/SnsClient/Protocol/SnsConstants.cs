@@ -20,7 +20,7 @@ namespace TORRERO.SnsClient.Protocol {
 		protected string _IntToHex(int nValue) {
 
 			// The hex output is upper case with no padding, for example 255 becomes "FF".
-			return string.Format("{0:X}", (int)nValue);
+			return string.Format("{0:X}", nValue);
 		}
 
 		/// <summary>

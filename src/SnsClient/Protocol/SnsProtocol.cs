@@ -309,7 +309,7 @@ namespace TORRERO.SnsClient.Protocol {
 						byte byte7 = (byte)char7;
 						byteMessage[nBytePos++] = byte7; 
 					}else {
-						byte byte7U = (byte)0x1B;
+						byte byte7U = 0x1B;
 						byte byte7N = (byte)char7N;
 						byteMessage[nBytePos++] = byte7U; 
 						byteMessage[nBytePos++] = byte7N; 

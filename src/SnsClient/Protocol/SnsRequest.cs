@@ -128,19 +128,19 @@ namespace TORRERO.SnsClient.Protocol
             int nbegin=0;
 
             // 類型
-            byteRequest[nbegin] = (byte)this.type;
+            byteRequest[nbegin] = this.type;
             nbegin++;
 
             // 編碼
-            byteRequest[nbegin] = (byte)this.coding;
+            byteRequest[nbegin] = this.coding;
             nbegin++;
 
             // 訊息長度
-            byteRequest[nbegin] = (byte)this.len;
+            byteRequest[nbegin] = this.len;
             nbegin++;
 
             // Transaction Type 與 Coding 合起來為DCS
-            byteRequest[nbegin] = (byte)this.tran_type;
+            byteRequest[nbegin] = this.tran_type;
             nbegin++;
 
             // 帳號欄位 
@@ -150,7 +150,7 @@ namespace TORRERO.SnsClient.Protocol
                 // keeps its terminating zero as long as callers leave the last byte zero.
                 for(int i=0; i<pchID.Length; i++)
                 {
-                    byteRequest[nbegin+i] = (byte)pchID[i];
+                    byteRequest[nbegin+i] = pchID[i];
                 }
             }
             // 針對整個欄位處理
@@ -161,7 +161,7 @@ namespace TORRERO.SnsClient.Protocol
             {
                 for(int i=0; i<pchPasswd.Length; i++)
                 {
-                    byteRequest[nbegin+i] = (byte)pchPasswd[i];
+                    byteRequest[nbegin+i] = pchPasswd[i];
                 }
             }
             // 針對整個欄位處理
@@ -175,7 +175,7 @@ namespace TORRERO.SnsClient.Protocol
                 {
                     for (int i = 0; i < pchMsisdn.Length; i++)
                     {
-                        byteRequest[nbegin + i] = (byte)pchMsisdn[i];
+                        byteRequest[nbegin + i] = pchMsisdn[i];
                     }
                 }
                 // 針對整個欄位處理
@@ -186,7 +186,7 @@ namespace TORRERO.SnsClient.Protocol
                 {
                     for (int i = 0; i < pchMessageID.Length; i++)
                     {
-                        byteRequest[nbegin + i] = (byte)pchMessageID[i];
+                        byteRequest[nbegin + i] = pchMessageID[i];
                     }
                 }
                 // 針對整個欄位處理
@@ -199,7 +199,7 @@ namespace TORRERO.SnsClient.Protocol
                 {
                     for(int i=0; i<pchMsisdn.Length; i++)
                     {
-                        byteRequest[nbegin+i] = (byte)pchMsisdn[i];
+                        byteRequest[nbegin+i] = pchMsisdn[i];
                     }
                 }
                 // 針對整個欄位處理
@@ -210,7 +210,7 @@ namespace TORRERO.SnsClient.Protocol
                 {
                     for(int i=0; i<pchMessageID.Length; i++)
                     {
-                        byteRequest[nbegin+i] = (byte)pchMessageID[i];
+                        byteRequest[nbegin+i] = pchMessageID[i];
                     }
                 }
                 // 針對整個欄位處理
@@ -224,7 +224,7 @@ namespace TORRERO.SnsClient.Protocol
                 // 255 bytes can be carried, and the rest of the field stays zero.
                 for(int i=0; i<len; i++)
                 {
-                    byteRequest[nbegin+i] = (byte)pchMessage[i];
+                    byteRequest[nbegin+i] = pchMessage[i];
                 }
             }
             // 針對整個欄位處理
@@ -237,7 +237,7 @@ namespace TORRERO.SnsClient.Protocol
             {
                 for(int i=0; i<pchSendTime.Length; i++)
                 {
-                    byteRequest[nbegin+i] = (byte)pchSendTime[i];
+                    byteRequest[nbegin+i] = pchSendTime[i];
                 }
             }
             // 針對整個欄位處理

@@ -29,7 +29,7 @@ namespace TORRERO.SnsClient.Protocol {
 
 		public string ToAsciiMessage(byte[] byteMessage) {
 		    if (byteMessage != null) {
-				return Encoding.GetEncoding(CODE_PAGE_BIG5).GetString(byteMessage);;
+				return Encoding.GetEncoding(CODE_PAGE_BIG5).GetString(byteMessage);
 		    }
 
 		    return null;
@@ -37,7 +37,7 @@ namespace TORRERO.SnsClient.Protocol {
 
 		public string ToUnicodeMessage(byte[] byteMessage) {
 		    if (byteMessage != null) {
-				return Encoding.GetEncoding(CODE_PAGE_UCS2_BE).GetString(byteMessage);;
+				return Encoding.GetEncoding(CODE_PAGE_UCS2_BE).GetString(byteMessage);
 		    }
 
 		    return null;
