@@ -765,8 +765,7 @@ namespace TORRERO.SNSCOMSERVER
                     {
                         // A piece that is not valid hex, including an empty piece from double
                         // spaces, makes the whole result null.
-                        int inthex = Convert.ToInt32(split1[i], 16);
-                        bytes[i] = (byte)inthex;
+                        bytes[i] = (byte)Convert.ToInt32(split1[i], 16);
                     }
                     catch (FormatException)
                     {

@@ -195,8 +195,7 @@ namespace TORRERO.SnsClient
 
             try
             {
-                int sendLen = byteStream.Length;
-                m_socket.Send(byteStream, sendLen, SocketFlags.None);
+                m_socket.Send(byteStream, byteStream.Length, SocketFlags.None);
                 succ = true;
                 strErrReason = "ok to send";
             }

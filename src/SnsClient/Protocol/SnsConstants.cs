@@ -34,9 +34,7 @@ namespace TORRERO.SnsClient.Protocol {
 		/// </summary>
 		protected int _HexToInt(String strHex) {
 
-			int nValue = Int32.Parse(strHex, System.Globalization.NumberStyles.HexNumber);
-
-			return nValue;
+			return Int32.Parse(strHex, System.Globalization.NumberStyles.HexNumber);
 		}
 
 		/// <summary>

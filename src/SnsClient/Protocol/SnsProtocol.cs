@@ -530,7 +530,6 @@ namespace TORRERO.SnsClient.Protocol {
 		/// <Returns></Returns>
 		public byte[] MakeSendRequestWithRecvSubno(String strFromMsisdn, String strToSubno, String strSMS, int nExpiredMinutes) {
 
-			String temp_strFromMsisdn = strFromMsisdn != null ? strFromMsisdn : null;
 			String temp_strToSubno = strToSubno != null && strToSubno.Length > 9 ? strToSubno.Substring(0, 9) : strToSubno;
 
 			bool bEnglish = m_util.IsPureEnglishText(strSMS);
@@ -539,7 +538,7 @@ namespace TORRERO.SnsClient.Protocol {
 			int nCurrSplit = 0;// no use for non-UDHI bcz there is only one sms
 			int nTotalSplit = 0;// no use for non-UDHI bcz there is only one sms
 
-			return _MakeSendSmsRequest(SnsRequest.SNS_SERV_SEND_WITH_RECV_SUBNO, temp_strFromMsisdn, temp_strToSubno, bEnglish, strSMS, bUDHI, nSerno, nCurrSplit, nTotalSplit, nExpiredMinutes);
+			return _MakeSendSmsRequest(SnsRequest.SNS_SERV_SEND_WITH_RECV_SUBNO, strFromMsisdn, temp_strToSubno, bEnglish, strSMS, bUDHI, nSerno, nCurrSplit, nTotalSplit, nExpiredMinutes);
 		}
 
 		/// <summary>
@@ -566,12 +565,11 @@ namespace TORRERO.SnsClient.Protocol {
 		/// <Returns></Returns>
 		public byte[] MakeSendLongRequestWithRecvSubno(String strFromMsisdn, String strToSubno, bool bEnglish, String strSMS, int nSerno, int nCurrSplit, int nTotalSplit, int nExpiredMinutes) {
 
-			String temp_strFromMsisdn = strFromMsisdn != null ? strFromMsisdn : null;
 			String temp_strToSubno = strToSubno != null && strToSubno.Length > 9 ? strToSubno.Substring(0, 9) : strToSubno;
 
 			bool bUDHI = true;
 
-			return _MakeSendSmsRequest(SnsRequest.SNS_SERV_SEND_WITH_RECV_SUBNO, temp_strFromMsisdn, temp_strToSubno, bEnglish, strSMS, bUDHI, nSerno, nCurrSplit, nTotalSplit, nExpiredMinutes);
+			return _MakeSendSmsRequest(SnsRequest.SNS_SERV_SEND_WITH_RECV_SUBNO, strFromMsisdn, temp_strToSubno, bEnglish, strSMS, bUDHI, nSerno, nCurrSplit, nTotalSplit, nExpiredMinutes);
 		}
 
 		//
@@ -754,8 +752,7 @@ namespace TORRERO.SnsClient.Protocol {
 				byte[] byteFromAddr = _StringToByteArray(strFromAddr);
 				_req.pchMessage = byteFromAddr;
 
-				int nLen = byteFromAddr.Length;
-				_req.len = (byte)nLen;
+				_req.len = (byte)byteFromAddr.Length;
 			}
 
 			return _req.ToEncode();
@@ -782,9 +779,8 @@ namespace TORRERO.SnsClient.Protocol {
 		/// <Returns></Returns>
 		public byte[] MakeQueryRequest(String strFromMsisdn, String strToMsisdn, String strMsgID) {
 
-			String temp_strFromMsisdn = strFromMsisdn != null ? strFromMsisdn : null;
 
-			return _MakeQueryRequest(SnsRequest.SNS_SERV_QUERY, temp_strFromMsisdn, strToMsisdn, strMsgID);
+			return _MakeQueryRequest(SnsRequest.SNS_SERV_QUERY, strFromMsisdn, strToMsisdn, strMsgID);
 		}
 
 		//
@@ -834,10 +830,9 @@ namespace TORRERO.SnsClient.Protocol {
 		/// <Returns></Returns>
 		public byte[] MakeQueryRequestWithRecvSubno(String strFromMsisdn, String strToSubno, String strMsgID) {
 
-			String temp_strFromMsisdn = strFromMsisdn != null ? strFromMsisdn : null;
 			String temp_strToSubno = strToSubno != null && strToSubno.Length > 9 ? strToSubno.Substring(0, 9) : strToSubno;
 
-			return _MakeQueryRequest(SnsRequest.SNS_SERV_QUERY_WITH_RECV_SUBNO, temp_strFromMsisdn, temp_strToSubno, strMsgID);
+			return _MakeQueryRequest(SnsRequest.SNS_SERV_QUERY_WITH_RECV_SUBNO, strFromMsisdn, temp_strToSubno, strMsgID);
 		}
 
 		/// <summary>

@@ -179,9 +179,7 @@ namespace TORRERO.SnsClient.Protocol {
 				}
 			}
 
-			string SnsMessage = strCUS_MESSAGE.Substring(nStart, nEnd-nStart);
-
-		    return SnsMessage;
+		    return strCUS_MESSAGE.Substring(nStart, nEnd-nStart);
 
 		}
 
@@ -215,9 +213,7 @@ namespace TORRERO.SnsClient.Protocol {
 
 		    int nStart = 0;
 		    int nEnd = 0;
-		    int nCURR_SPLIT = 0;
-
-		    nCURR_SPLIT = 1;
+		    int nCURR_SPLIT = 1;
 
 		    while(true) {
 			    _NextSPLIT_MSG(strCUS_MESSAGE, bUDHI, nMaxLen, nCURR_SPLIT, bEnglish, ref nStart, ref nEnd);
