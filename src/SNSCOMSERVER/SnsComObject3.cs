@@ -287,7 +287,7 @@ namespace TORRERO.SNSCOMSERVER
 
             // The message ID is updated only on a successful send, so after a failure GetMsgID
             // still returns the previous ID.
-            if (bRet && m_nRespCode == 0)
+            if (bRet && m_nRespCode == TORRERO.SnsClient.Protocol.SnsResponse.SNS_SEND_OK)
             {
                 m_strMsgID = m_sns.GetMsgID();
             }
@@ -318,7 +318,7 @@ namespace TORRERO.SNSCOMSERVER
                                                out m_nRespCode,
                                                out m_strRespDesc);
 
-            if (bRet && m_nRespCode == 0)
+            if (bRet && m_nRespCode == TORRERO.SnsClient.Protocol.SnsResponse.SNS_SEND_OK)
             {
                 m_strMsgID = m_sns.GetMsgID();
             }
@@ -349,7 +349,7 @@ namespace TORRERO.SNSCOMSERVER
                                                    out m_nRespCode,
                                                    out m_strRespDesc);
 
-            if (bRet && m_nRespCode == 0)
+            if (bRet && m_nRespCode == TORRERO.SnsClient.Protocol.SnsResponse.SNS_SEND_OK)
             {
                 m_strMsgID = m_sns.GetMsgID();
             }
@@ -380,7 +380,7 @@ namespace TORRERO.SNSCOMSERVER
                                                   out m_nRespCode,
                                                   out m_strRespDesc);
 
-            if (bRet && m_nRespCode == 0)
+            if (bRet && m_nRespCode == TORRERO.SnsClient.Protocol.SnsResponse.SNS_SEND_OK)
             {
                 m_strMsgID = m_sns.GetMsgID();
             }
