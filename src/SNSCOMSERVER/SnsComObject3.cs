@@ -616,7 +616,7 @@ namespace TORRERO.SNSCOMSERVER
         }
         #endregion
 
-        #region GetUcs16BeByteArray, GetStringFromUcs16BeByteArray
+        #region ToUcs16BeByteArray, GetStringFromUcs16BeByteArray
         /// <summary>
         /// 傳入Unicode(UTF16BE) Message字串傳出byte[]
         /// </summary>
@@ -729,7 +729,7 @@ namespace TORRERO.SNSCOMSERVER
             if (strHexMessage != null && strHexMessage.Length >= 2)
             {
                 string strTemp = strHexMessage.Trim();
-                string[] split1 = null;
+                string[] strHexPieces = null;
                 byte[] bytes = null;
 
                 //-----------------------------------------------
@@ -738,21 +738,21 @@ namespace TORRERO.SNSCOMSERVER
                 if ((strHexMessage.Length > 2) &&
                      (strHexMessage.Substring(2, 1).Equals(" ")))
                 {
-                    split1 = strTemp.Split(" ".ToCharArray());
+                    strHexPieces = strTemp.Split(" ".ToCharArray());
 
-                    bytes = new byte[split1.Length];
+                    bytes = new byte[strHexPieces.Length];
                 }
                 else
                 {
                     // Without separators the text is read two characters at a time; an odd
                     // trailing character is dropped.
                     int len = strTemp.Length / 2;
-                    split1 = new string[len];
+                    strHexPieces = new string[len];
                     bytes = new byte[len];
 
                     for (int i = 0; i < len; i++)
                     {
-                        split1[i] = strTemp.Substring(i * 2, 2);
+                        strHexPieces[i] = strTemp.Substring(i * 2, 2);
                     }
                 }
 
@@ -765,7 +765,7 @@ namespace TORRERO.SNSCOMSERVER
                     {
                         // A piece that is not valid hex, including an empty piece from double
                         // spaces, makes the whole result null.
-                        bytes[i] = (byte)Convert.ToInt32(split1[i], 16);
+                        bytes[i] = (byte)Convert.ToInt32(strHexPieces[i], 16);
                     }
                     catch (FormatException)
                     {
@@ -958,8 +958,8 @@ namespace TORRERO.SNSCOMSERVER
             {
                 if (bEnglish)
                 {
-                    int nTotalSpeLen = m_util.CountSmsSpecialAscii(bytes, nTotalLen);
-                    if ((nTotalLen + nTotalSpeLen) <= 160)
+                    int nTotalSpecialLen = m_util.CountSmsSpecialAscii(bytes, nTotalLen);
+                    if ((nTotalLen + nTotalSpecialLen) <= 160)
                     {
                         nTotalSplit = 1;
                     }
@@ -1011,8 +1011,8 @@ namespace TORRERO.SNSCOMSERVER
                             //--------------------
                             while (true)
                             {
-                                int nSpeiLen = m_util.CountSmsSpecialAscii(bytesTemp, sendLen);
-                                if ((sendLen + nSpeiLen) <= nEachLen)
+                                int nSpecialLen = m_util.CountSmsSpecialAscii(bytesTemp, sendLen);
+                                if ((sendLen + nSpecialLen) <= nEachLen)
                                 {
                                     break;
                                 }
@@ -1133,8 +1133,8 @@ namespace TORRERO.SNSCOMSERVER
                         // with 3 specials is 163, so 158 bytes are tried next.
                         while (true)
                         {
-                            int nSpeiLen = m_util.CountSmsSpecialAscii(sentBytes, nSendingLen);
-                            if ((nSendingLen + nSpeiLen) <= nTotalEachLen)
+                            int nSpecialLen = m_util.CountSmsSpecialAscii(sentBytes, nSendingLen);
+                            if ((nSendingLen + nSpecialLen) <= nTotalEachLen)
                             {
                                 break;
                             }

@@ -60,7 +60,7 @@ namespace TORRERO.SnsClient.Protocol {
 		}
 		protected string _ByteArrayToString(byte[] byteArray, int nFromIdx, int nSize) {
 
-			ASCIIEncoding bis = new ASCIIEncoding();
+			ASCIIEncoding ascii = new ASCIIEncoding();
 			int nEnd = 0;
 			
 			// stop at the first chr(0)
@@ -72,7 +72,7 @@ namespace TORRERO.SnsClient.Protocol {
 				}
 			}
 
-			return bis.GetString(byteArray, nFromIdx, nEnd).Trim();
+			return ascii.GetString(byteArray, nFromIdx, nEnd).Trim();
 		}
 
 

@@ -87,12 +87,12 @@ namespace TORRERO.SnsClient.Protocol {
 				int nMaxBytes = ( byteMessage.Length > nCheckSize ? nCheckSize : byteMessage.Length);
 
 				byte byteNL   = System.Convert.ToByte('\n');
-				byte byteTIL  = System.Convert.ToByte('^');
+				byte byteCIRC = System.Convert.ToByte('^');
 				byte byteOCB  = System.Convert.ToByte('{');
 				byte byteCCB  = System.Convert.ToByte('}');
 				byte byteES   = System.Convert.ToByte('\\');
 				byte byteOSB  = System.Convert.ToByte('[');
-				byte byteTIL2  = System.Convert.ToByte('~');
+				byte byteTIL  = System.Convert.ToByte('~');
 				byte byteCSB  = System.Convert.ToByte(']');
 				byte byteVB   = System.Convert.ToByte('|');
 
@@ -101,8 +101,8 @@ namespace TORRERO.SnsClient.Protocol {
 
 				    byte byte7 = byteMessage[k];
 
-				    if (byte7 == byteNL || byte7 == byteTIL || byte7 == byteOCB || byte7 == byteCCB || byte7 == byteES || byte7 == byteOSB ||
-							    byte7 == byteTIL2 || byte7 == byteCSB || byte7 == byteVB ) {
+				    if (byte7 == byteNL || byte7 == byteCIRC || byte7 == byteOCB || byte7 == byteCCB || byte7 == byteES || byte7 == byteOSB ||
+							    byte7 == byteTIL || byte7 == byteCSB || byte7 == byteVB ) {
 						nEcs++;
 				    }
 				}
