@@ -779,7 +779,6 @@ namespace TORRERO.SnsClient.Protocol {
 		/// <Returns></Returns>
 		public byte[] MakeQueryRequest(String strFromMsisdn, String strToMsisdn, String strMsgID) {
 
-
 			return _MakeQueryRequest(SnsRequest.SNS_SERV_QUERY, strFromMsisdn, strToMsisdn, strMsgID);
 		}
 
